@@ -1,0 +1,10 @@
+namespace Quill.Shared.Models;
+
+/// <summary>
+/// Call media kind.
+/// </summary>
+public enum CallType
+{
+    Audio,
+    Video,
+}
