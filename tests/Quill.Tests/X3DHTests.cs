@@ -91,4 +91,16 @@ public class X3DHTests
         Assert.Equal(message.HeaderBytes, copy.HeaderBytes);
         Assert.Equal(message.Ciphertext, copy.Ciphertext);
     }
+
+    [Fact]
+    public void LengthPrefixBeyondTheData_ReadsOnlyTheBytesPresent()
+    {
+        var preKey = new PreKeyMessage(Alice.PublicKey, new byte[] { 1, 2, 3 }, 9, null, new byte[] { 4, 5 }).Serialize();
+        var regular = new EncryptedMessage(MessageType.Regular, Alice.PublicKey, null, null, 9, new byte[] { 6 }, new byte[] { 4, 5 }).Serialize();
+        System.Buffers.Binary.BinaryPrimitives.WriteInt32LittleEndian(preKey.AsSpan(preKey.Length - 6), int.MaxValue);
+        System.Buffers.Binary.BinaryPrimitives.WriteInt32LittleEndian(regular.AsSpan(regular.Length - 6), int.MaxValue);
+
+        Assert.Equal(new byte[] { 4, 5 }, PreKeyMessage.Deserialize(preKey).InitialCiphertext);
+        Assert.Equal(new byte[] { 4, 5 }, EncryptedMessage.Deserialize(regular).Ciphertext);
+    }
 }

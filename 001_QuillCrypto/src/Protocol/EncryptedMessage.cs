@@ -109,7 +109,7 @@ public sealed class EncryptedMessage
         var type = (MessageType)reader.ReadByte();
 
         int senderKeyLen = reader.ReadInt32();
-        var senderKey = reader.ReadBytes(senderKeyLen);
+        var senderKey = reader.ReadBytes(Math.Min(senderKeyLen, (int)(ms.Length - ms.Position)));
 
         byte[]? ephemeralKey = null;
         // The fields are read back in exactly the order Serialize wrote them. Changing that order
@@ -117,7 +117,7 @@ public sealed class EncryptedMessage
         if (reader.ReadBoolean())
         {
             int ekLen = reader.ReadInt32();
-            ephemeralKey = reader.ReadBytes(ekLen);
+            ephemeralKey = reader.ReadBytes(Math.Min(ekLen, (int)(ms.Length - ms.Position)));
         }
 
         uint? oneTimeId = null;
@@ -129,12 +129,13 @@ public sealed class EncryptedMessage
         uint signedPreKeyId = reader.ReadUInt32();
 
         int headerLen = reader.ReadInt32();
-        // ReadBytes may return fewer bytes than headerLen if the data is truncated, and that
-        // shortfall is not detected here. A negative length throws instead.
-        var headerBytes = reader.ReadBytes(headerLen);
+        // Each length is capped at the bytes left, so ReadBytes returns fewer bytes than headerLen
+        // if the data is truncated, and that shortfall is not detected here. A negative length
+        // throws instead.
+        var headerBytes = reader.ReadBytes(Math.Min(headerLen, (int)(ms.Length - ms.Position)));
 
         int ctLen = reader.ReadInt32();
-        var ciphertext = reader.ReadBytes(ctLen);
+        var ciphertext = reader.ReadBytes(Math.Min(ctLen, (int)(ms.Length - ms.Position)));
 
         // Bytes left over after the ciphertext are ignored.
         return new EncryptedMessage(type, senderKey, ephemeralKey, oneTimeId, signedPreKeyId, headerBytes, ciphertext);

@@ -76,22 +76,22 @@ public sealed class PreKeyMessage
     /// </summary>
     public static PreKeyMessage Deserialize(byte[] data)
     {
-        // A truncated stream throws EndOfStreamException from the integer reads. ReadBytes instead
-        // returns fewer bytes than asked when the data runs out, so a short trailing field is not
-        // detected here.
+        // A truncated stream throws EndOfStreamException from the integer reads. Each length is
+        // capped at the bytes left, so ReadBytes returns fewer bytes than claimed when the data
+        // runs out, and a short trailing field is not detected here.
         using var ms = new System.IO.MemoryStream(data);
         using var reader = new System.IO.BinaryReader(ms);
 
         // The length is read as a signed int, and a negative value makes ReadBytes throw
         // ArgumentOutOfRangeException.
         int senderKeyLen = reader.ReadInt32();
-        var senderKey = reader.ReadBytes(senderKeyLen);
+        var senderKey = reader.ReadBytes(Math.Min(senderKeyLen, (int)(ms.Length - ms.Position)));
         int ephKeyLen = reader.ReadInt32();
-        var ephKey = reader.ReadBytes(ephKeyLen);
+        var ephKey = reader.ReadBytes(Math.Min(ephKeyLen, (int)(ms.Length - ms.Position)));
         uint signedPreKeyId = reader.ReadUInt32();
         uint? oneTimeId = reader.ReadBoolean() ? reader.ReadUInt32() : null;
         int ctLen = reader.ReadInt32();
-        var ct = reader.ReadBytes(ctLen);
+        var ct = reader.ReadBytes(Math.Min(ctLen, (int)(ms.Length - ms.Position)));
 
         // Bytes left over after the ciphertext are ignored.
         return new PreKeyMessage(senderKey, ephKey, signedPreKeyId, oneTimeId, ct);
