@@ -42,7 +42,7 @@ public static class Ed25519
         var publicKey = publicKeyParams.GetEncoded();
 
         // Combined private key: seed (32) + public key (32) = 64 bytes
-        var privateKey = new byte[64];
+        var privateKey = new byte[PrivateKeySize];
         Buffer.BlockCopy(seed, 0, privateKey, 0, SeedSize);
         // The layout is seed in bytes 0 to 31 and public key in bytes 32 to 63. ExtractSeed reads
         // only the first half.
